@@ -1,0 +1,27 @@
+using Quest.Schema.Common.Interfaces.Compare;
+using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
+using Quest.Schema.Common.PairModel.Declarations.Types.Common;
+
+namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
+{
+	public abstract partial class Strategies
+	{
+		#region Default
+
+		/// <summary>
+		/// Bodies of standalone defaults are compared in full at level 3 and get mode 1.
+		/// </summary>
+		public static class Default
+		{
+			#region Property Body
+
+			public static CompareStatuses Body(PropertyValue<string> source, PropertyValue<string> target,
+			                                   PairController controller, CompareContext context)
+			{
+				return CompareBodyFullMethod(controller: controller, source: source.Value, target: target.Value, context: context, parentLevel: 3, ownerType: 4259840);
+			}
+			#endregion
+		}
+		#endregion
+	}
+}
