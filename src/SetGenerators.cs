@@ -6,7 +6,6 @@ using Quest.Schema.Common.Types.Interfaces.Properties;
 using Quest.Schema.Common.Types.Interfaces.Properties.Common.Generators;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common.ChildrenGenerators.Directive;
 using i = Quest.Schema.Common.Interfaces.BitWorker;
-using ttt = Quest.Schema.Common.PairModel.Declarations.Types.CompareTypeSet;
 using ttm = Quest.Schema.Common.PairModel.Declarations.Types.CompareTypeSetGenerator<
 		Quest.Schema.Common.Interfaces.TwoPartDivisor<
 			Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, 
@@ -35,22 +34,6 @@ using cfn = Quest.Shared.Configuration;
 using ccf = Quest.Shared.Configuration;
 using System.Diagnostics;
 using cin = Quest.Shared.Injections;
-using DiffProgressEventArgs = Quest.Shared.ProgressNotification.ProgressEventArgs.ProgressEventArgs<Quest.Schema.Common.Schema.Events.WrappedSchemaEventArgs>;
-using SetProgressEventArgs = Quest.Shared.ProgressNotification.ProgressEventArgs.ProgressEventArgs<Quest.Schema.Common.Schema.Events.SetOperationsEventArgs>;
-using UpdateEventArgs = Quest.Schema.Common.Interfaces.Events.NotificationEventArgs<
-	Quest.Schema.Common.Events.StartUpdate<
-		Quest.Schema.Common.Interfaces.Update.UpdateScriptBase<Quest.Schema.Common.Interfaces.Update.IUpdateScriptItem>, 
-		Quest.Schema.Common.Interfaces.IModelContainer<
-			Quest.Schema.Common.Interfaces.TwoPartDivisor<
-				Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, 
-				Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>
-			>, 
-			Quest.Schema.MSSQL.Interfaces.PropertyHolderContext
-		>
-	>
->;
-using frmt = Quest.Schema.Common.Strings.Constants.Format.StringFormatConstants;
-using MainProgressChangedEventArgs = Quest.Shared.ProgressNotification.ProgressEventArgs.MainProgressChangedEventArgs<Quest.Schema.Common.Schema.Events.WrappedSchemaEventArgs>;
 
 
 namespace Quest.Schema.MSSQL.Compare

@@ -34,6 +34,13 @@ namespace Quest.Schema.MSSQL.Compare.Multi
 
 		#endregion
 
+		public MultiPairModelNodeNameGenerator(MultiPairModel<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>> model, ISearchLevelsLocalizer localizer)
+		{
+			m_model = model;
+			m_localizer = localizer;
+			m_convertMethod = NameMSSQL.Instance.GetFullName;
+		}
+
 		#region Public
 
 		public override string GenerateName(Item<string, PairTreeMainType, MultiPairTreeContent> item)

@@ -8,7 +8,7 @@ using Quest.Schema.Common.Interfaces.Tree.Search;
 using Quest.Schema.Common.PairModel.Single;
 using Quest.Schema.Common.PairModel.Single.Mapping;
 using Quest.Schema.MSSQL.Interfaces;
-using Quest.Schema.MSSQL.Interfaces.ObjProperty;
+using static Quest.Schema.MSSQL.Interfaces.ObjProperty;
 using Quest.Schema.MSSQL.Interfaces.Pair.Mapping;
 using Quest.Shared.Collections;
 

@@ -24,6 +24,16 @@ namespace Quest.Schema.MSSQL.Compare.Single
         private readonly ISearchLevelsLocalizer m_localizer;
         private readonly System.Func<SearchLevels<string>, string> m_convertMethod;
 
+        /// <summary>
+        /// Names are the localized search levels of the pair's objects, written as SQL Server names.
+        /// </summary>
+        public SinglePairModelNodeNameGenerator(SinglePairModel model, ISearchLevelsLocalizer localizer)
+        {
+            m_model = model;
+            m_localizer = localizer;
+            m_convertMethod = Base.NameMSSQL.Instance.GetFullName;
+        }
+
         /// <summary>Генерирует имя нода.</summary>
         /// <param name="item">Элемент.</param>
         /// <returns>Имя.</returns>

@@ -60,8 +60,8 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 						// The name comparer is chosen by the level of the parent object.
 						var nameComparer = context.NameComparers.GetNameComparer(level: sourceObject.Parent.TreeItem.Level);
 						return
-							SystemNamedPairConstructor.GetTestCompare(context: context, nameComparer: nameComparer, sourceTreeItem: sourceObject.TreeItem,
-							                                          targetTreeItem: targetOobject.TreeItem);
+							SystemNamedPairConstructor.GetTestCompare(context: context, parentComparer: nameComparer, source: sourceObject.TreeItem,
+							                                          target: targetOobject.TreeItem);
 					}
 				}
 

@@ -3,7 +3,7 @@ using Quest.Schema.Common.Interfaces.Compare;
 using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
 using Quest.Schema.Common.Interfaces.Tree.Search;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common;
-using Quest.Schema.MSSQL.Interfaces.ObjProperty;
+using static Quest.Schema.MSSQL.Interfaces.ObjProperty;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 {

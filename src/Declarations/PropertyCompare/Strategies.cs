@@ -7,7 +7,7 @@ using Quest.Schema.Common.PairModel.Declarations.Types.Common;
 using Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors;
 using Quest.Schema.MSSQL.Interfaces;
 using Quest.Schema.MSSQL.Interfaces.ObjectProperties;
-using Quest.Schema.MSSQL.Interfaces.ObjProperty;
+using static Quest.Schema.MSSQL.Interfaces.ObjProperty;
 using Quest.Schema.MSSQL.Interfaces.Options.Model;
 using CompareOptions = Quest.Schema.MSSQL.Interfaces.Options.Model.Compare;
 

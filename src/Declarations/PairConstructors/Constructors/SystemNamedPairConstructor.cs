@@ -131,7 +131,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 		{
 			// Matching runs when the option to ignore system constraint names is on, or always for
 			// functions. Everything else returns no extra pairs.
-			if (!context.Options.Get<bool>(Options.Model.Compare.IgnoreSystemConstraintNames) &&
+			if (!context.Options.Get<bool>(Interfaces.Options.Model.Compare.IgnoreSystemConstraintNames) &&
 			    controller.Type.Index != ObjType.Infos.Function)
 			{
 				return NullEnumerable<
