@@ -61,7 +61,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 						var nameComparer = context.NameComparers.GetNameComparer(level: sourceObject.Parent.TreeItem.Level);
 						return
 							SystemNamedPairConstructor.GetTestCompare(context: context, parentComparer: nameComparer, source: sourceObject.TreeItem,
-							                                          target: targetOobject.TreeItem);
+							                                          target: targetOobject.TreeItem) == CompareStatuses.Equal ? CompareStatuses.Same : CompareStatuses.Different;
 					}
 				}
 
