@@ -87,7 +87,6 @@ namespace Quest.Schema.MSSQL.Declarations.Tree
 		public static void Fill<TCommon>(IDivisorConditions<ServerDivisor> conditions, TypeSetGenerator<ServerDivisor, TCommon> generator)
 			where TCommon : CommonMainType<ServerDivisor>, new()
 		{
-			var types = ObjType.Infos.Dictionary;
 			var secured = new[] { ObjTreeGroups.ExtendedProperties, ObjTreeGroups.PermissionHolders };
 			Add(generator, ObjType.Infos.Table, ObjTreeGroups.Columns, ObjTreeGroups.Constraints, ObjTreeGroups.IndexesAndStatistics, ObjTreeGroups.DMLTriggers, ObjTreeGroups.FullTextIndexes);
 			Add(generator, ObjType.Infos.View, ObjTreeGroups.Columns, ObjTreeGroups.IndexesAndStatistics, ObjTreeGroups.DMLTriggers);
