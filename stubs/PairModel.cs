@@ -424,11 +424,6 @@ namespace Quest.Schema.Common.PairModel.Declarations.Types.Common
 		public short Index { get; private set; }
 		public string Name { get; private set; }
 		public ItemsIndex ItemsIndex { get; private set; }
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 
 	public sealed class PairCollectionInfoDictionary

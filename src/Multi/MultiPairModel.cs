@@ -34,14 +34,17 @@ namespace Quest.Schema.MSSQL.Compare.Multi
 
 		#endregion
 
+		#region Public
+
+		/// <summary>
+		/// Names are the localized search levels of the objects, written as SQL Server names.
+		/// </summary>
 		public MultiPairModelNodeNameGenerator(MultiPairModel<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>> model, ISearchLevelsLocalizer localizer)
 		{
 			m_model = model;
 			m_localizer = localizer;
 			m_convertMethod = NameMSSQL.Instance.GetFullName;
 		}
-
-		#region Public
 
 		public override string GenerateName(Item<string, PairTreeMainType, MultiPairTreeContent> item)
 		{
