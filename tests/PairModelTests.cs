@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Loader;
 using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Compare;
@@ -37,7 +38,7 @@ namespace Quest.Schema.MSSQL.Compare.Tests
 				var primary = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, "PRIMARY", 3).Set(Infos.IsDefault, true).GetSearchLevels();
 				var own = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, source ? "FG1" : "FG2", 3).GetSearchLevels();
 				x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, "FS", 5);
-				var scheme = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.PartitionScheme, "PS").GetSearchLevels();
+				var scheme = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.PartitionScheme, "PS").Set(Infos.FileGroups, new List<SearchLevels> { own, own }.Take(source ? 2 : 1).ToList()).GetSearchLevels();
 				var table = x.Table("T", "a").Set(Infos.LOBDataspace, primary);
 				table.Add(ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Index, "IX").Set(Infos.Dataspace, own);
 				table.Add(ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Index, "IXP").Set(Infos.Dataspace, scheme);
@@ -51,6 +52,10 @@ namespace Quest.Schema.MSSQL.Compare.Tests
 			MappingProperties.Dataspace.GetValues(model, out var source, out var target);
 			Assert.Equal("SRV1.DB1.PRIMARY,SRV1.DB1.FG1 default SRV1.DB1.PRIMARY", Names(source));
 			Assert.Equal("SRV2.DB2.PRIMARY,SRV2.DB2.FG2 default SRV2.DB2.PRIMARY", Names(target));
+			var partitionScheme = model.GetObject(model.Find("PS").Item);
+			var fileGroupsRow = (MappingRow<string>)typeof(MappingProperties).GetMethod("GetMappingRowFileGroupsMethod", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { MappingProperties.FileGroups, partitionScheme,
+				partitionScheme.Source.Properties.GetProperty<List<SearchLevels>>(Infos.FileGroups), partitionScheme.Target.Properties.GetProperty<List<SearchLevels>>(Infos.FileGroups), new PropertyValue<List<SearchLevels>>(new List<SearchLevels> { (SearchLevels)target.DefaultValue.Value }) });
+			Assert.Equal("FG2,PRIMARY", string.Join(",", ((List<SearchLevels>)fileGroupsRow.DefaultValue.Value).Select(s => s.LastLevel.Index)));
 			MappingProperties.FilestreamDataspace.GetValues(model, out source, out target);
 			Assert.Equal("SRV2.DB2.FS", string.Join(",", target.Values.Select(v => v.Value)));
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Compare;
 using Quest.Schema.Common.Interfaces.Model.Pair.Single.Mapping;
@@ -194,9 +195,8 @@ namespace Quest.Schema.MSSQL.Compare.Single
             // The default list always has exactly as many entries as the source list. For example,
             // a source of 3 groups against a target of 1 yields [target[0], default, default].
             var defaultValues = new List<SearchLevels>(sourceList.Count);
-            // The default value object is cast straight to SearchLevels, so its runtime type must
-            // be SearchLevels, or the cast throws.
-            var dVal = (SearchLevels)(object)defaultValue;
+            // The default value holds a list of file groups; its last one fills the missing positions.
+            var dVal = defaultValue == null ? null : defaultValue.Value.LastOrDefault();
             for (var i = 0; i < sourceList.Count; i++)
             {
                 // Если не хватает файловых групп, то используем последную по умолчанию
