@@ -38,7 +38,7 @@ namespace Quest.Schema.MSSQL.Compare.Tests
 				var primary = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, "PRIMARY", 3).Set(Infos.IsDefault, true).GetSearchLevels();
 				var own = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, source ? "FG1" : "FG2", 3).GetSearchLevels();
 				x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup, "FS", 5);
-				var scheme = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.PartitionScheme, "PS").Set(Infos.FileGroups, new List<SearchLevels> { own, own }.Take(source ? 2 : 1).ToList()).GetSearchLevels();
+				var scheme = x.Database.Add(ObjTreeGroups.Dataspaces, ObjType.Infos.PartitionScheme, "PS").Set(Infos.FileGroups, source ? new List<SearchLevels> { own, own } : new List<SearchLevels> { own }).GetSearchLevels();
 				var table = x.Table("T", "a").Set(Infos.LOBDataspace, primary);
 				table.Add(ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Index, "IX").Set(Infos.Dataspace, own);
 				table.Add(ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Index, "IXP").Set(Infos.Dataspace, scheme);
