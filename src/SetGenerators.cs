@@ -5,8 +5,7 @@ using Quest.Schema.Common.Types.Interfaces.Tree;
 using Quest.Schema.Common.Types.Interfaces.Properties;
 using Quest.Schema.Common.Types.Interfaces.Properties.Common.Generators;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common.ChildrenGenerators.Directive;
-using i = Quest.Schema.Common.Interfaces.BitWorker;
-using ttm = Quest.Schema.Common.PairModel.Declarations.Types.CompareTypeSetGenerator<
+using PairModelTypeSetGenerator = Quest.Schema.Common.PairModel.Declarations.Types.CompareTypeSetGenerator<
 		Quest.Schema.Common.Interfaces.TwoPartDivisor<
 			Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, 
 			Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>
@@ -26,14 +25,11 @@ using Quest.Schema.Common.Interfaces;
 using Quest.Schema.Common.Interfaces.Model;
 using Quest.Schema.Common.Interfaces.Events;
 using Quest.Schema.Common.Interfaces.SystemDifferentiator;
-using cmm = Quest.Shared.Memorizing;
+using Memorizing = Quest.Shared.Memorizing;
 using Quest.Shared.ProgressNotification.ProgressEventArgs;
 using Quest.Schema.Common.Interfaces.NotificationSender;
 using Quest.Shared.ProgressNotification;
-using cfn = Quest.Shared.Configuration;
-using ccf = Quest.Shared.Configuration;
 using System.Diagnostics;
-using cin = Quest.Shared.Injections;
 
 
 namespace Quest.Schema.MSSQL.Compare
@@ -49,12 +45,12 @@ namespace Quest.Schema.MSSQL.Compare
 		/// build of the set.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private static readonly cmm.ThreadSafeObjectHolder<ttm> ms_pairModelGenerator = new cmm.ThreadSafeObjectHolder<ttm>(
+		private static readonly Memorizing.ThreadSafeObjectHolder<PairModelTypeSetGenerator> ms_pairModelGenerator = new Memorizing.ThreadSafeObjectHolder<PairModelTypeSetGenerator>(
 			delegate
 				{
 					// The build runs inside the holder's delegate, so a set is filled completely
 					// before it is handed out; callers never see a partly filled set.
-					var set = new ttm();
+					var set = new PairModelTypeSetGenerator();
 					// Main types are declared first because the tree, pair constructor and
 					// property declarations that follow fill in against the types registered here.
 					Quest.Schema.MSSQL.Declarations.TypeDeclarations.PairModel.FillCommonMainTypes(Quest.Schema.MSSQL.Interfaces.Divisors.Divisors.Conditions, set);
@@ -81,7 +77,7 @@ namespace Quest.Schema.MSSQL.Compare
 		/// Exposes the holder, not the set, so callers decide when to force the build through the
 		/// holder.
 		/// </summary>
-		public static Quest.Shared.Memorizing.ThreadSafeObjectHolder<ttm> PairModelGenerator
+		public static Quest.Shared.Memorizing.ThreadSafeObjectHolder<PairModelTypeSetGenerator> PairModelGenerator
 		{
 			[DebuggerStepThrough]
 			get
@@ -95,7 +91,7 @@ namespace Quest.Schema.MSSQL.Compare
 		/// compare or property declarations.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private static readonly cmm.ThreadSafeObjectHolder<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSetGenerator<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSet<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>,Quest.Schema.Common.PairModel.Declarations.Types.CommonPairTreeMainType<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>> ms_multiPairModelGenerator = new cmm.ThreadSafeObjectHolder<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSetGenerator<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSet<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>, Quest.Schema.Common.PairModel.Declarations.Types.CommonPairTreeMainType<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>>(
+		private static readonly Memorizing.ThreadSafeObjectHolder<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSetGenerator<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSet<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>,Quest.Schema.Common.PairModel.Declarations.Types.CommonPairTreeMainType<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>,Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>> ms_multiPairModelGenerator = new Memorizing.ThreadSafeObjectHolder<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSetGenerator<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeTypeSet<Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>, Quest.Schema.Common.PairModel.Declarations.Types.CommonPairTreeMainType<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>, Quest.Schema.Common.PairModel.Declarations.Types.PairTreeMainType>>(
 			delegate
 				{
 					var set = new PairTreeTypeSetGenerator<

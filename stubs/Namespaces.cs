@@ -51,9 +51,7 @@ namespace Quest.Schema.MSSQL.Interfaces.Types { }
 namespace Quest.Schema.MSSQL.Interfaces.UpdateActions { }
 namespace Quest.Schema.MSSQL.Interfaces.Utils { }
 namespace Quest.Shared.CloneSupport { }
-namespace Quest.Shared.Configuration { }
 namespace Quest.Shared.Decorators.Values { }
-namespace Quest.Shared.Injections { }
 namespace Quest.Shared.ProgressNotification { }
 namespace Quest.Shared.ProgressNotification.ProgressEventArgs { }
 namespace Quest.Shared.Utils { }
