@@ -26,25 +26,25 @@ namespace Quest.Schema.MSSQL.Compare.Declarations
         /// </summary>
         public static void Fill(IDivisorConditions<ServerPropertiesDivisor> conditions, CompareTypeSetGenerator<ServerPropertiesDivisor, CompareContext, PairPropertyHolder> generator)
         {
-            CommonCompareMainType<ServerPropertiesDivisor, CompareContext, PairPropertyHolder> t1 =
+            CommonCompareMainType<ServerPropertiesDivisor, CompareContext, PairPropertyHolder> mainType =
                 generator.GetCommonObject(ObjType.Infos.Tree);
             // All four levels share FillChildrenAndCompareAggregate, which fills children,
             // compares them in pairs and rolls their differences up into this node's result.
-            t1.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
+            mainType.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
 
-            // t1 is reused for each level. Every call sets up a separate common object for the
-            // ObjType it was given.
-            t1 =
+            // mainType is reused for each level. Every call sets up a separate common object for
+            // the ObjType it was given.
+            mainType =
                 generator.GetCommonObject(ObjType.Infos.Server);
-            t1.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
+            mainType.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
 
-            t1 =
+            mainType =
                 generator.GetCommonObject(ObjType.Infos.Database);
-            t1.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
+            mainType.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
 
-            t1 =
+            mainType =
                 generator.GetCommonObject(ObjType.Infos.Owner);
-            t1.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
+            mainType.SetFillChildrenMethod(CombinePairsMethods.FillChildrenAndCompareAggregate);
         }
     }
 }

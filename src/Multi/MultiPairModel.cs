@@ -49,8 +49,8 @@ namespace Quest.Schema.MSSQL.Compare.Multi
 		public override string GenerateName(Item<string, PairTreeMainType, MultiPairTreeContent> item)
 		{
 			// Assumes every item in the tree maps to an object in the model.
-			MultiPairModelObject<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>> o = m_model.GetObject(item);
-			return m_convertMethod(m_localizer.Localize(o.GetSearchLevels()));
+			MultiPairModelObject<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>> obj = m_model.GetObject(item);
+			return m_convertMethod(m_localizer.Localize(obj.GetSearchLevels()));
 		}
 
 		#endregion

@@ -5,20 +5,20 @@ using Quest.Schema.Common.Model;
 using Quest.Schema.Common.PairModel.Common;
 using Quest.Schema.Common.PairModel.Multi;
 using Quest.Schema.MSSQL.Interfaces;
-using DataTypeInfo = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
+using Divisor = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
 
 namespace Quest.Schema.MSSQL.Compare.Multi
 {
 	/// <summary>
 	/// Loader for several source/target pairs, bound to the SQL Server compare types.
 	/// </summary>
-	public sealed class MultiPairModelLoader : global::Quest.Schema.Common.PairModel.Multi.MultiPairModelLoader<DataTypeInfo, PropertyHolderContext, CompareContext>
+	public sealed class MultiPairModelLoader : global::Quest.Schema.Common.PairModel.Multi.MultiPairModelLoader<Divisor, PropertyHolderContext, CompareContext>
 	{
 		public MultiPairModelLoader(SourceInfoCollection sourceInfos, OptionsStorage options) : base(sourceInfos, options)
 		{
 		}
 
-		public override PairModelContext<DataTypeInfo, PropertyHolderContext, CompareContext> ModelContext
+		public override PairModelContext<Divisor, PropertyHolderContext, CompareContext> ModelContext
 		{
 			get
 			{
@@ -29,7 +29,7 @@ namespace Quest.Schema.MSSQL.Compare.Multi
 		/// <summary>
 		/// Shared multi-pair context instance, the same for every loader.
 		/// </summary>
-		public override MultiPairModelContext<DataTypeInfo> MultiModelContext
+		public override MultiPairModelContext<Divisor> MultiModelContext
 		{
 			get
 			{
@@ -41,8 +41,8 @@ namespace Quest.Schema.MSSQL.Compare.Multi
 		/// The compare context takes its divisor from the target model, so version and edition
 		/// rules follow the target side.
 		/// </summary>
-		public override CompareContext GetCompareContext(SingleModel<DataTypeInfo, PropertyHolderContext> source,
-			SingleModel<DataTypeInfo, PropertyHolderContext> target, OptionsStorage options)
+		public override CompareContext GetCompareContext(SingleModel<Divisor, PropertyHolderContext> source,
+			SingleModel<Divisor, PropertyHolderContext> target, OptionsStorage options)
 		{
 			return new CompareContext(target.Divisor, source, target, options);
 		}

@@ -196,7 +196,7 @@ namespace Quest.Schema.MSSQL.Compare.Single
             // a source of 3 groups against a target of 1 yields [target[0], default, default].
             var defaultValues = new List<SearchLevels>(sourceList.Count);
             // The default value holds a list of file groups; its last one fills the missing positions.
-            var dVal = defaultValue == null ? null : defaultValue.Value.LastOrDefault();
+            var defaultFileGroup = defaultValue == null ? null : defaultValue.Value.LastOrDefault();
             for (var i = 0; i < sourceList.Count; i++)
             {
                 // Если не хватает файловых групп, то используем последную по умолчанию
@@ -206,7 +206,7 @@ namespace Quest.Schema.MSSQL.Compare.Single
                 }
                 else
                 {
-                    defaultValues.Add(dVal);
+                    defaultValues.Add(defaultFileGroup);
                 }
             }
 

@@ -26,11 +26,11 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 			                                              CompareContext context)
 			{
 				var sourceObject = context.Source.GetObject(modelType: source.Value);
-				var targetOobject = context.Target.GetObject(modelType: target.Value);
+				var targetObject = context.Target.GetObject(modelType: target.Value);
 
 				// Indexes on different owning objects never match, whatever their own names are.
 				if (CompareSearchLevels(sourceLevels: sourceObject.Parent.GetSearchLevels(),
-				                        targetLevels: targetOobject.Parent.GetSearchLevels(), context: context) ==
+				                        targetLevels: targetObject.Parent.GetSearchLevels(), context: context) ==
 				    CompareStatuses.Different)
 				{
 					return CompareStatuses.Different;
@@ -38,30 +38,30 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 
 				// Identical index search levels settle the match without any further checks.
 				if (CompareSearchLevels(sourceLevels: sourceObject.GetSearchLevels(),
-				                        targetLevels: targetOobject.GetSearchLevels(), context: context) == CompareStatuses.Same)
+				                        targetLevels: targetObject.GetSearchLevels(), context: context) == CompareStatuses.Same)
 				{
 					return CompareStatuses.Same;
 				}
 
 				// Differently named indexes of different types are never treated as equal.
-				if (sourceObject.TypeIndex != targetOobject.TypeIndex)
+				if (sourceObject.TypeIndex != targetObject.TypeIndex)
 					return CompareStatuses.Different;
 
 				// Special named
-				bool ssn = IndexesPairConstructor.IsIndexSystemNamed(sourceObject.TreeItem, context.Source);
-				bool tsn = IndexesPairConstructor.IsIndexSystemNamed(targetOobject.TreeItem, context.Target);
+				bool isSourceSystemNamed = IndexesPairConstructor.IsIndexSystemNamed(sourceObject.TreeItem, context.Source);
+				bool isTargetSystemNamed = IndexesPairConstructor.IsIndexSystemNamed(targetObject.TreeItem, context.Target);
 
 				// Only when both indexes are system named can names that differ still match,
 				// through the system named pair test; otherwise the result is Different.
-				if (ssn)
+				if (isSourceSystemNamed)
 				{
-					if (tsn)
+					if (isTargetSystemNamed)
 					{
 						// The name comparer is chosen by the level of the parent object.
 						var nameComparer = context.NameComparers.GetNameComparer(level: sourceObject.Parent.TreeItem.Level);
 						return
 							SystemNamedPairConstructor.GetTestCompare(context: context, parentComparer: nameComparer, source: sourceObject.TreeItem,
-							                                          target: targetOobject.TreeItem) == CompareStatuses.Equal ? CompareStatuses.Same : CompareStatuses.Different;
+							                                          target: targetObject.TreeItem) == CompareStatuses.Equal ? CompareStatuses.Same : CompareStatuses.Different;
 					}
 				}
 

@@ -28,20 +28,20 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 				return CompareStatuses.Encrypted;
 			// The comparer is taken at parentLevel, so the case rule follows that level's name
 			// comparison setting.
-			var isCaseSensitive = context.NameComparers.GetNameComparerIgnoreCase(parentLevel);
-			var mod = 0;
+			var ignoreCase = context.NameComparers.GetNameComparerIgnoreCase(parentLevel);
+			var mode = 0;
 			switch (ownerType)
 			{
 				// The DML trigger owner type is the only one that gets mode 2; every other owner
 				// type, including DDL triggers, gets mode 1.
 				case 2359296:
 					{
-						mod = 2;
+						mode = 2;
 						break;
 					}
 				default:
 					{
-						mod = 1;
+						mode = 1;
 						break;
 					}
 			}
@@ -51,8 +51,8 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 				source,
 				target,
 				context,
-				mod,
-				isCaseSensitive,
+				mode,
+				ignoreCase,
 				context.Options.Get<bool>(CompareOptions.IgnoreCommentsAndWhitespaces));
 		}
 

@@ -15,7 +15,7 @@ using Quest.Schema.Common.Tree.Base;
 using Quest.Schema.MSSQL.Interfaces;
 using Quest.Shared.Collections;
 using Quest.Shared.Filtering;
-using DataTypeInfo = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
+using Divisor = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 {
@@ -23,20 +23,20 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 	/// Pairs default constraints between source and target by the name of the column each one
 	/// references, not by the constraint's own name.
 	/// </summary>
-	internal sealed class DRIDefaultsPairConstructor : PairConstructor<DataTypeInfo, PropertyHolderContext, CompareContext>
+	internal sealed class DRIDefaultsPairConstructor : PairConstructor<Divisor, PropertyHolderContext, CompareContext>
 	{
 		/// <summary>
 		/// Resolves the ReferencedColumn search path to the column object and returns its name,
 		/// which becomes the dictionary key for pairing.
 		/// </summary>
-		private static string GetPairIndex(SingleModel<DataTypeInfo, PropertyHolderContext> model,
+		private static string GetPairIndex(SingleModel<Divisor, PropertyHolderContext> model,
 			ITreeItem<string> item)
 		{
-			ModelObject<DataTypeInfo, PropertyHolderContext> mObj =
+			ModelObject<Divisor, PropertyHolderContext> mObj =
 				model.GetObject((Item<string, ModelItemType<PropertyHolderContext>, ModelTreeContent>)item);
 
 			SearchLevels pathValue = mObj.Properties.GetProperty<SearchLevels>(ObjProperty.Infos.ReferencedColumn).Value;
-			ModelObject<DataTypeInfo, PropertyHolderContext> refObj = model.GetObject(pathValue);
+			ModelObject<Divisor, PropertyHolderContext> refObj = model.GetObject(pathValue);
 
 			return refObj.Name;
 		}
@@ -54,7 +54,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 		}
 
 		protected override IDictionary<string, ITreeItem<string>> GetChildrenForCompare(
-			SingleModel<DataTypeInfo, PropertyHolderContext> model, ITreeItem<string> parent,
+			SingleModel<Divisor, PropertyHolderContext> model, ITreeItem<string> parent,
 			PairCollectionInfo collInfo, IEqualityComparer<string> comparer)
 		{
 			// With no parent there is nothing to pair, so the shared empty dictionary is returned
@@ -75,8 +75,8 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 			return ret;
 		}
 
-		protected override PairController<DataTypeInfo, PropertyHolderContext, CompareContext>
-			CreatePairChild(PairController<DataTypeInfo, PropertyHolderContext, CompareContext> controller,
+		protected override PairController<Divisor, PropertyHolderContext, CompareContext>
+			CreatePairChild(PairController<Divisor, PropertyHolderContext, CompareContext> controller,
 				ITreeItem<string> source, ITreeItem<string> target, CompareContext context,
 				FilterList<TypeInfo, PropertyInfo> filterProperties)
 		{

@@ -8,7 +8,7 @@ using Quest.Schema.Common.Interfaces.Types;
 using Quest.Schema.Common.Model;
 using Quest.Schema.MSSQL.Interfaces;
 using Quest.Shared.Filtering;
-using DataTypeInfo = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
+using Divisor = Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<System.Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<Quest.Schema.MSSQL.Interfaces.ServerEngineEditions>>;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 {
@@ -17,18 +17,18 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 	/// child pairing.
 	/// </summary>
 	internal sealed class FullTextStopLanguagePairConstructor
-		: PairConstructor<DataTypeInfo, PropertyHolderContext, CompareContext>
+		: PairConstructor<Divisor, PropertyHolderContext, CompareContext>
 	{
 		/// <summary>
 		/// Bypasses the base pairing and adds the child directly with
 		/// FullTextStopLanguageChildrenComparer, keeping the caller's filterProperties unchanged.
 		/// </summary>
-		protected override PairController<DataTypeInfo, PropertyHolderContext, CompareContext>
-			CreatePairChild(PairController<DataTypeInfo, PropertyHolderContext, CompareContext> controller,
+		protected override PairController<Divisor, PropertyHolderContext, CompareContext>
+			CreatePairChild(PairController<Divisor, PropertyHolderContext, CompareContext> controller,
 				ITreeItem<string> source, ITreeItem<string> target, CompareContext context,
 				FilterList<TypeInfo, PropertyInfo> filterProperties)
 		{
-			PairController<DataTypeInfo, PropertyHolderContext, CompareContext> ret =
+			PairController<Divisor, PropertyHolderContext, CompareContext> ret =
 				controller.AddChild(source, target, filterProperties,
 					CustomCollectionComparers.FullTextStopLanguageChildrenComparer);
 			return ret;

@@ -61,15 +61,15 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
       {
          // NullList instance is returned unchanged, so callers can still recognise the empty
          // result by reference.
-         var l = base.ProtectedConstructPairs(controller, context);
-         if (!ReferenceEquals(l, NullList<PairController<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>, PropertyHolderContext, CompareContext>>.Instance))
+         var pairs = base.ProtectedConstructPairs(controller, context);
+         if (!ReferenceEquals(pairs, NullList<PairController<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>, PropertyHolderContext, CompareContext>>.Instance))
          {
             // Capacity is doubled because each index pair can add at most one key pair.
-            var newList = new List<PairController<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>, PropertyHolderContext, CompareContext>>(l.Count*2);
+            var newList = new List<PairController<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>, PropertyHolderContext, CompareContext>>(pairs.Count*2);
             // Original pairs come first; key pairs are appended after all of them, not
             // interleaved.
-            newList.AddRange(l);
-            foreach (var c in l)
+            newList.AddRange(pairs);
+            foreach (var c in pairs)
             {
                // Null entries from the base list are kept in the result but produce no key pair.
                if (!ReferenceEquals(c, null))
@@ -83,7 +83,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
             }
             return newList;
          }
-         return l;
+         return pairs;
       }
 
       /// <summary>
@@ -103,13 +103,13 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
       {
          // Source side is resolved against the source model and target side against the target
          // model; mixing them would look up paths in the wrong tree.
-         var sourceKeyController = GetKeyForIndex(indexController.Source, context.Source);
-         var targetKeyController = GetKeyForIndex(indexController.Target, context.Target);
-         if (!ReferenceEquals(sourceKeyController, null) || !ReferenceEquals(targetKeyController, null))
+         var sourceKey = GetKeyForIndex(indexController.Source, context.Source);
+         var targetKey = GetKeyForIndex(indexController.Target, context.Target);
+         if (!ReferenceEquals(sourceKey, null) || !ReferenceEquals(targetKey, null))
          {
             // A key found on only one side still gets a pair, with null on the missing side. The
             // key pair inherits the index pair's parent and ignored properties.
-            return CreatePairChild(indexController.Parent, ReferenceEquals(sourceKeyController, null)?null:sourceKeyController.Item, ReferenceEquals(targetKeyController, null)?null:targetKeyController.Item, context, indexController.IgnoreProperties);
+            return CreatePairChild(indexController.Parent, ReferenceEquals(sourceKey, null)?null:sourceKey.Item, ReferenceEquals(targetKey, null)?null:targetKey.Item, context, indexController.IgnoreProperties);
          }
          return null;
       }

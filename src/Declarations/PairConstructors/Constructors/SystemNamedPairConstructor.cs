@@ -167,38 +167,38 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 				new List<PairController<TwoPartDivisor<IntervalDivisor<Version>, ArrayDivisor<ServerEngineEditions>>,
 					PropertyHolderContext, CompareContext>>();
 
-			for (var r1Index = 0; r1Index < sourceSystemNamed.Count; r1Index++)
+			for (var sourceIndex = 0; sourceIndex < sourceSystemNamed.Count; sourceIndex++)
 			{
-				var r1 = sourceSystemNamed[r1Index];
+				var sourceItem = sourceSystemNamed[sourceIndex];
 
-				for (var r2Index = 0; r2Index < targetSystemNamed.Count; r2Index++)
+				for (var targetIndex = 0; targetIndex < targetSystemNamed.Count; targetIndex++)
 				{
-					var r2 = targetSystemNamed[r2Index];
+					var targetItem = targetSystemNamed[targetIndex];
 					// This runs a full child compare for each source and target combination still
 					// in play. For example, 20 and 20 system-named objects can cost up to 400
 					// compares.
-					var status = GetTestCompare(context, controller.ChildrenComparer, fakeParent, r1, r2);
+					var status = GetTestCompare(context, controller.ChildrenComparer, fakeParent, sourceItem, targetItem);
 
 					//если нашлось соответствие то добавляем к контроллеру найденную пару и удаляем их из коллекций
 					if (status == CompareStatuses.Equal)
 					{
 						// The real child uses only the Name filter, so IsSystemNamed is still
 						// compared for matched pairs.
-						result.Add(controller.AddChild(r1, r2, IgnoredLists.NameIgnoreList));
+						result.Add(controller.AddChild(sourceItem, targetItem, IgnoredLists.NameIgnoreList));
 
-						sourceSystemNamed.Remove(r1);
-						targetSystemNamed.Remove(r2);
+						sourceSystemNamed.Remove(sourceItem);
+						targetSystemNamed.Remove(targetItem);
 						// These dictionaries belong to the caller. Removing the matched entries
 						// keeps them out of the unmatched lists that follow.
-						sourceChilds.Remove(r1.Index);
-						targetChilds.Remove(r2.Index);
+						sourceChilds.Remove(sourceItem.Index);
+						targetChilds.Remove(targetItem.Index);
 
 						// Step back so the next outer pass rereads this index, which now holds the
 						// item that followed the removed source object. The break then stops the
 						// inner scan, so each source object pairs greedily with the first equal
 						// target in list order, and later equal targets stay free for other
 						// sources.
-						r1Index--;
+						sourceIndex--;
 
 						break;
 					}
@@ -230,9 +230,9 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 		{
 			var res = new List<ITreeItem<string>>();
 
-			foreach (var index in collection)
+			foreach (var entry in collection)
 			{
-				ITreeItem<string> obj = index.Value;
+				ITreeItem<string> obj = entry.Value;
 
 				if (IsSystemNamed(obj, model))
 				{
