@@ -45,14 +45,12 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 				var isSourceDri = BitWorker.ContainsBitMask(maskParent: sourceLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: 50331648);
 				var isTargetDri = BitWorker.ContainsBitMask(maskParent: targetLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: 50331648);
 
-				var isMix = isSourceDri & isTargetDri;
-
 				if (isSourceDri != isTargetDri)
 					return CompareStatuses.Different;
 
 				// When both sides are DRI defaults, their body texts are compared rather than
 				// their names.
-				if (isMix)
+				if (isSourceDri && isTargetDri)
 				{
 					var srcDRI = context.Source.GetObject(modelType: sourceLevel.Value);
 					var trgDRI = context.Target.GetObject(modelType: targetLevel.Value);

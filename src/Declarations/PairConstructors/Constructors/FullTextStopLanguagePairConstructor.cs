@@ -28,10 +28,8 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
 				ITreeItem<string> source, ITreeItem<string> target, CompareContext context,
 				FilterList<TypeInfo, PropertyInfo> filterProperties)
 		{
-			PairController<Divisor, PropertyHolderContext, CompareContext> ret =
-				controller.AddChild(source, target, filterProperties,
-					CustomCollectionComparers.FullTextStopLanguageChildrenComparer);
-			return ret;
+			return controller.AddChild(source, target, filterProperties,
+				CustomCollectionComparers.FullTextStopLanguageChildrenComparer);
 		}
 	}
 }

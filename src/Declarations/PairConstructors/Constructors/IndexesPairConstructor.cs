@@ -29,7 +29,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors.Constructors
    /// </summary>
    internal class IndexesPairConstructor : SystemNamedPairConstructor
    {
-      public static new bool IsIndexSystemNamed(Quest.Schema.Common.Tree.Base.Item<string, Quest.Schema.Common.Model.Types.ModelItemType<Quest.Schema.MSSQL.Interfaces.PropertyHolderContext>, Quest.Schema.Common.Model.Tree.ModelTreeContent> obj, Quest.Schema.Common.Model.SingleModel<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<ServerEngineEditions>>, Quest.Schema.MSSQL.Interfaces.PropertyHolderContext> model)
+      public static bool IsIndexSystemNamed(Quest.Schema.Common.Tree.Base.Item<string, Quest.Schema.Common.Model.Types.ModelItemType<Quest.Schema.MSSQL.Interfaces.PropertyHolderContext>, Quest.Schema.Common.Model.Tree.ModelTreeContent> obj, Quest.Schema.Common.Model.SingleModel<Quest.Schema.Common.Interfaces.TwoPartDivisor<Quest.Schema.Common.Interfaces.IntervalDivisor<Version>, Quest.Schema.Common.Interfaces.ArrayDivisor<ServerEngineEditions>>, Quest.Schema.MSSQL.Interfaces.PropertyHolderContext> model)
       {
          // An index with no depended key is never system-named, whatever its own properties say.
          var key = GetKeyForIndex(obj, model);

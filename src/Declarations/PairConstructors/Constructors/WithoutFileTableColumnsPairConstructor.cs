@@ -38,7 +38,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PairConstructors
             {
                 // A null parent, or one whose type index has mask 5 set, gets an empty child
                 // dictionary, so none of its children are paired or compared.
-                if (ReferenceEquals(parent, null) || BitWorker.ContainsBitMask(((IObject)parent).TypeIndex, 5))
+                if (ReferenceEquals(parent, null) || BitWorker.ContainsBitMask(parent.TypeIndex, 5))
                 {
                     // A shared empty instance is returned instead of a new dictionary, so callers
                     // must not add to the result.
