@@ -68,50 +68,50 @@ namespace Quest.Schema.MSSQL.Compare.Declarations
         /// single type index.
         /// </summary>
         public static readonly PairCollectionInfo FileGroups = 
-            CreateInfo(IndexInfos.FileGroups, "FileGroups", ObjTreeGroups.Dataspaces, 1310720);
+            CreateInfo(IndexInfos.FileGroups, "FileGroups", ObjTreeGroups.Dataspaces, ObjType.Infos.FileGroup);
         public static readonly PairCollectionInfo PartitionSchemes = 
-            CreateInfo(IndexInfos.PartitionSchemes, "PartitionSchemes", ObjTreeGroups.Dataspaces, 1572864);
+            CreateInfo(IndexInfos.PartitionSchemes, "PartitionSchemes", ObjTreeGroups.Dataspaces, ObjType.Infos.PartitionScheme);
         /// <summary>
         /// Checks, DRIDefaults and ForeignKeys are spread through this list but share the
         /// Constraints group. Declaration order here does not decide grouping; the group argument
         /// does.
         /// </summary>
         public static readonly PairCollectionInfo Checks = 
-            CreateInfo(IndexInfos.Checks, "Check", ObjTreeGroups.Constraints, 8650752);
+            CreateInfo(IndexInfos.Checks, "Check", ObjTreeGroups.Constraints, ObjType.Infos.Check);
         public static readonly PairCollectionInfo DRIDefaults = 
-            CreateInfo(IndexInfos.DRIDefaults, "DRIDefaults", ObjTreeGroups.Constraints, 50331648);
+            CreateInfo(IndexInfos.DRIDefaults, "DRIDefaults", ObjTreeGroups.Constraints, ObjType.Infos.DefaultDRI);
         public static readonly PairCollectionInfo Indexes = 
-            CreateInfo(IndexInfos.Indexes, "Indexes", ObjTreeGroups.IndexesAndStatistics, 12582912);
+            CreateInfo(IndexInfos.Indexes, "Indexes", ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Index);
         public static readonly PairCollectionInfo Statistics = 
-            CreateInfo(IndexInfos.Statistics, "Statistics", ObjTreeGroups.IndexesAndStatistics, 16908288);
+            CreateInfo(IndexInfos.Statistics, "Statistics", ObjTreeGroups.IndexesAndStatistics, ObjType.Infos.Statistic);
         public static readonly PairCollectionInfo Tables = 
-            CreateInfo(IndexInfos.Tables, "Tables", ObjTreeGroups.Objects, 6291456);
-        public static readonly PairCollectionInfo Views = CreateInfo(IndexInfos.Views, "Views", ObjTreeGroups.Objects, 8454144);
+            CreateInfo(IndexInfos.Tables, "Tables", ObjTreeGroups.Objects, ObjType.Infos.Table);
+        public static readonly PairCollectionInfo Views = CreateInfo(IndexInfos.Views, "Views", ObjTreeGroups.Objects, ObjType.Infos.View);
         public static readonly PairCollectionInfo Functions = 
-            CreateInfo(IndexInfos.Functions, "Functions", ObjTreeGroups.Objects, 4325376);
+            CreateInfo(IndexInfos.Functions, "Functions", ObjTreeGroups.Objects, ObjType.Infos.Function);
         public static readonly PairCollectionInfo Aggregates = 
-            CreateInfo(IndexInfos.Aggregates, "Aggregates", ObjTreeGroups.Objects, 67633152);
+            CreateInfo(IndexInfos.Aggregates, "Aggregates", ObjTreeGroups.Objects, ObjType.Infos.Aggregate);
         public static readonly PairCollectionInfo Procedures = 
-            CreateInfo(IndexInfos.Procedures, "Procedures", ObjTreeGroups.Objects, 4456448);
+            CreateInfo(IndexInfos.Procedures, "Procedures", ObjTreeGroups.Objects, ObjType.Infos.Procedure);
         /// <summary>
         /// NumberedProcedures has its own tree group rather than Objects, even though Procedures is
         /// in Objects.
         /// </summary>
         public static readonly PairCollectionInfo NumberedProcedures = 
-            CreateInfo(IndexInfos.NumberedProcedures, "NumberedProcedures", ObjTreeGroups.NumberedProcedures, 67371008);
+            CreateInfo(IndexInfos.NumberedProcedures, "NumberedProcedures", ObjTreeGroups.NumberedProcedures, ObjType.Infos.NumberedProcedure);
         public static readonly PairCollectionInfo Synonyms = 
-            CreateInfo(IndexInfos.Synonyms, "Synonyms", ObjTreeGroups.Objects, 5242880);
+            CreateInfo(IndexInfos.Synonyms, "Synonyms", ObjTreeGroups.Objects, ObjType.Infos.Synonym);
         public static readonly PairCollectionInfo Sequences = 
-            CreateInfo(IndexInfos.Sequences, "Sequences", ObjTreeGroups.Objects, 402653184);
+            CreateInfo(IndexInfos.Sequences, "Sequences", ObjTreeGroups.Objects, ObjType.Infos.Sequence);
         public static readonly PairCollectionInfo ForeignKeys = 
-            CreateInfo(IndexInfos.ForeignKeys, "ForeignKeys", ObjTreeGroups.Constraints, 10485760);
+            CreateInfo(IndexInfos.ForeignKeys, "ForeignKeys", ObjTreeGroups.Constraints, ObjType.Infos.ForeignKey);
         public static readonly PairCollectionInfo Rules = 
-            CreateInfo(IndexInfos.Rules, "Rules", ObjTreeGroups.Objects, 4718592);
+            CreateInfo(IndexInfos.Rules, "Rules", ObjTreeGroups.Objects, ObjType.Infos.Rule);
         public static readonly PairCollectionInfo Defaults = 
-            CreateInfo(IndexInfos.Defaults, "Defaults", ObjTreeGroups.Objects, 4259840);
+            CreateInfo(IndexInfos.Defaults, "Defaults", ObjTreeGroups.Objects, ObjType.Infos.Default);
         public static readonly PairCollectionInfo RoleMembers = 
-            CreateInfo(IndexInfos.RoleMembers, "RoleMembers", ObjTreeGroups.RoleMembers, 41943040);
-        public static readonly PairCollectionInfo DatabasePrincipalAliases = CreateInfo(IndexInfos.DatabasePrincipalAliases, "DatabasePrincipalAliases", ObjTreeGroups.DatabasePrincipalAliases, 67239936);
+            CreateInfo(IndexInfos.RoleMembers, "RoleMembers", ObjTreeGroups.RoleMembers, ObjType.Infos.RoleMember);
+        public static readonly PairCollectionInfo DatabasePrincipalAliases = CreateInfo(IndexInfos.DatabasePrincipalAliases, "DatabasePrincipalAliases", ObjTreeGroups.DatabasePrincipalAliases, ObjType.Infos.DatabasePrincipalAlias);
         /// <summary>
         /// The full-text and federation entries pass no type indexes, like the first block of
         /// entries.

@@ -3,6 +3,7 @@ using Quest.Schema.Common.Interfaces.Compare;
 using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
 using Quest.Schema.Common.Interfaces.Tree.Search;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common;
+using Quest.Schema.MSSQL.Interfaces;
 using static Quest.Schema.MSSQL.Interfaces.ObjProperty;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
@@ -42,8 +43,8 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 
 				// The DRI default is detected by testing the last level's type index against the
 				// mask.
-				var isSourceDri = BitWorker.ContainsBitMask(maskParent: sourceLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: 50331648);
-				var isTargetDri = BitWorker.ContainsBitMask(maskParent: targetLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: 50331648);
+				var isSourceDri = BitWorker.ContainsBitMask(maskParent: sourceLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: ObjType.Infos.DefaultDRI);
+				var isTargetDri = BitWorker.ContainsBitMask(maskParent: targetLevel.Value.LastLevel.TypeIndex, maskChildAgainstParent: ObjType.Infos.DefaultDRI);
 
 				if (isSourceDri != isTargetDri)
 					return CompareStatuses.Different;

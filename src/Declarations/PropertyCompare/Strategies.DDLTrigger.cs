@@ -1,6 +1,7 @@
 using Quest.Schema.Common.Interfaces.Compare;
 using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common;
+using Quest.Schema.MSSQL.Interfaces;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 {
@@ -18,7 +19,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 			{
 				return CompareBodyFullMethod(controller: controller, source: source.Value, target: target.Value,
 				                             context: context, parentLevel: 3,
-				                             ownerType: 2228224);
+				                             ownerType: ObjType.Infos.DDLTrigger);
 			}
 
 			#endregion

@@ -1,6 +1,7 @@
 using Quest.Schema.Common.Interfaces.Compare;
 using Quest.Schema.Common.Interfaces.ObjectProperties.PropertyValues;
 using Quest.Schema.Common.PairModel.Declarations.Types.Common;
+using Quest.Schema.MSSQL.Interfaces;
 
 namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 {
@@ -18,7 +19,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare
 			public static CompareStatuses Body(PropertyValue<string> source, PropertyValue<string> target,
 			                                   PairController controller, CompareContext context)
 			{
-				return CompareBodyFullMethod(controller: controller, source: source.Value, target: target.Value, context: context, parentLevel: 3, ownerType: 4259840);
+				return CompareBodyFullMethod(controller: controller, source: source.Value, target: target.Value, context: context, parentLevel: 3, ownerType: ObjType.Infos.Default);
 			}
 			#endregion
 		}
