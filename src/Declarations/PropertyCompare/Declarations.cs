@@ -66,7 +66,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare{
 			// comparer.
 			var dMLTrigger =  generator.GetCommonObject(Quest.Schema.MSSQL.Interfaces.ObjType.Infos.DMLTrigger);
 			dMLTrigger.SetCompareMethod(Quest.Schema.MSSQL.Interfaces.ObjProperty.Infos.Body, new CompareDelegate<string,CompareContext>(Strategies.DMLTrigger.Body));
-			// This is the same Strategies.TriggerEvents comparer used for DDL triggers on line 58,
+			// This is the same Strategies.TriggerEvents comparer used for DDL triggers below,
 			// so any change to it affects both kinds of trigger.
 			dMLTrigger.SetCompareMethod(Quest.Schema.MSSQL.Interfaces.ObjProperty.Infos.TriggerEvents, new CompareDelegate<System.Collections.Generic.List<Quest.Schema.MSSQL.Interfaces.TriggerEvent>,CompareContext>(Strategies.TriggerEvents));
 			
@@ -107,7 +107,7 @@ namespace Quest.Schema.MSSQL.Compare.Declarations.PropertyCompare{
 			// Every object type that has a Name property gets the common name comparison, so new
 			// types with a name need no entry of their own here.
 			foreach(var type in Quest.Schema.MSSQL.Interfaces.ObjType.Infos.Dictionary.Values){
-				// AssemblyFile is skipped so that the comparer set for its Name on line 27 is not
+				// AssemblyFile is skipped so that the comparer set for its Name above is not
 				// overwritten. Without this check the loop would replace that comparer with the
 				// common one.
 				if(type!=Quest.Schema.MSSQL.Interfaces.ObjType.Infos.AssemblyFile){
